@@ -57,7 +57,7 @@ public class MainMenu : MonoBehaviour {
                
                 if (decodedLevel[1] == "0") {
                     Debug.Log("Releasing..."+lastIndex);
-                    string PHPPage = "https://levels.example/Balance%20Game/PHP/MobileReleaseLevel.php";
+                    string PHPPage = VK.server + "MobileReleaseLevel.php";
                     WWWForm userData = new WWWForm();
 
                     userData.AddField("viewer_id", VK.vk_id);

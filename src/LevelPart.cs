@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LevelPart : MonoBehaviour
+{
+	public int index;
+}

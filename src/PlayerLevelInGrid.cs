@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PlayerLevelInGrid
+{
+	public GameObject inGridObject;
+	public int levelIndex;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Quest
+{
+	public GameObject gui;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class StartBlock : MonoBehaviour
+{
+	public GameObject respawnPoint;
+}

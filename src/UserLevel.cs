@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UserLevel
+{
+	public GameObject go;
+	public int levelIndex;
+}
