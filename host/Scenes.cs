@@ -178,7 +178,7 @@ public static class Scenes
 		control.materials = new[] { "Paper", "Wood", "Stone" }.Select(n => new Material { name = n }).ToArray();
 		control.maximumForce = new[] { 0.25f, 5f, 15f };
 		control.masses = new[] { 0.05f, 1f, 3f };
-		control.byoacityArray = new[] { 0.02f, 0.3f, 0.1f };
+		control.byoacityArray = new[] { 0.1f, 1f, 0.1f };
 		control.upDisplaceArray = new[] { 0f, 0f, 0f };
 		LevelEditor editor = Go("Level editor").AddComponent<LevelEditor>();
 		editor.gui = gui;
@@ -236,6 +236,8 @@ public static class Scenes
 		bonus.AddComponent<Animator>();
 		Bonus pickup = bonus.AddComponent<Bonus>();
 		pickup.spheres = Enumerable.Range(0, 4).Select(i => Go("Sphere", bonus)).ToArray();
+		for (int i = 0; i < 4; i++)
+			pickup.spheres[i].transform.localPosition = new Vector3(i % 2 - 0.5f, 0, i / 2 - 0.5f) * 0.6f;
 		pickup.startedDirections = new Vector3[4];
 		GameObject breakable = Part("Breakable", Vector3.one, "Wood");
 		breakable.AddComponent<BreakObject>().miniObjects = Panels(breakable, "Piece", "Piece", "Piece", "Piece");
