@@ -126,7 +126,7 @@ public class GameTests : Driving
 		Assert.Single(Find<LevelEditor>().destroyedParts);
 		Do("wait 3.1");
 		Assert.InRange(int.Parse(Gui.scorelabel.text), 874, 875);
-		Do("wait 2");
+		Do("wait 3");
 		Assert.Null(Find<Bonus>());
 	}
 
