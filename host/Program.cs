@@ -136,7 +136,7 @@ public static class Program
 		if (control)
 			text.Append("ball " + control.myBall.transform.position + " type " + control.currentType + ", camera rotation " + control.cameraRotation + "\n");
 		VK vk = (VK)Object.FindObjectOfType(typeof(VK));
-		text.Append("music " + On(vk.audio.enabled) + ", banner " + On(BannerView.shown != null) + ", recording " + On(Everyplay.IsRecording())
+		text.Append("music " + On(vk.audio.enabled) + ", banner " + On(BannerView.shown != null) + ", interstitial ad " + On(InterstitialAd.shown != null) + ", recording " + On(Everyplay.IsRecording())
 			+ ", quality " + QualitySettings.GetQualityLevel() + ", full screen " + On(Screen.fullScreen)
 			+ ", leaderboard " + SA_Singleton<GooglePlayManager>.instance.shownLeaderBoard + "\n");
 		return text.ToString();

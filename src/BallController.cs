@@ -43,6 +43,7 @@ public class BallController : MonoBehaviour
 	public float upOffset = 2f;
 	VK vk;
 	BannerView bannerView;
+	InterstitialAd interstitial;
 	bool recordIsSupported;
 	private void Start()
 	{
@@ -83,6 +84,15 @@ public class BallController : MonoBehaviour
 		}
 		oB = myBall.GetComponent<ObjectByoacity>();
 		Clear();
+	}
+	void OnDestroy()
+	{
+		Everyplay.ReadyForRecording -= OnReadyForRecording;
+		bannerView.Destroy();
+		if(interstitial != null)
+		{
+			interstitial.Destroy();
+		}
 	}
 	public void OnReadyForRecording(bool enabled)
 	{
@@ -474,7 +484,12 @@ public class BallController : MonoBehaviour
 	{
 		bannerView.Hide();
 		string adUnitId = "ca-app-pub-0000000000000000/0000000000";//Release
-        InterstitialAd interstitial = new InterstitialAd(adUnitId);
+		if(interstitial != null)
+		{
+			interstitial.Destroy();
+		}
+        interstitial = new InterstitialAd(adUnitId);
+        interstitial.AdLoaded += (sender, args) => interstitial.Show();
         AdRequest request = new AdRequest.Builder().Build();
         interstitial.LoadAd(request);
 		gui.levelCompleteLabel.text = "Level completed!";

@@ -31,7 +31,10 @@ public class BallPhotonView : MonoBehaviour
 		{
 			Destroy(hat);
 		}
-		Destroy(myBallName.gameObject);
+		if(myBallName)
+		{
+			Destroy(myBallName.gameObject);
+		}
 	}
 	public void LateUpdate()
 	{
@@ -49,7 +52,7 @@ public class BallPhotonView : MonoBehaviour
 		rigidbody.isKinematic = true;
 		if(myBallName == null)
 		{
-			myBallName = NGUITools.AddChild(GameObject.Find("!UI Root"), myBallName.gameObject).GetComponent<UILabel>();
+			myBallName = NGUITools.AddWidget<UILabel>(GameObject.Find("!UI Root"));
 		}
 		if(renderer.isVisible && myBallName != null)
 		{

@@ -43,7 +43,7 @@ public class MainMenu : MonoBehaviour {
         gui.userLevelsButton.collider.enabled = true;
         gui.userLevelsButton.GetComponent<UIButton>().UpdateColor(true);
         gui.seasonsButton.collider.enabled = true;
-        gui.userLevelsButton.GetComponent<UIButton>().UpdateColor(true);
+        gui.seasonsButton.GetComponent<UIButton>().UpdateColor(true);
         StartCoroutine(SendMyLevels());
 	}
     IEnumerator SendMyLevels() {
@@ -165,6 +165,12 @@ public class MainMenu : MonoBehaviour {
             buttons[1].SetState(UIButtonColor.State.Normal, false);
 		}
 	}
+
+    void OnDestroy() {
+        GooglePlayConnection.instance.removeEventListener("player_connected", OnPlayerConnected);
+        GooglePlayConnection.instance.removeEventListener("player_disconnected", OnPlayerDisconnected);
+        GooglePlayConnection.ActionConnectionResultReceived -= ActionConnectionResultReceived;
+    }
 
     public void EveryPlay() {
         if (UIToggle.current.value)
@@ -393,7 +399,7 @@ public class MainMenu : MonoBehaviour {
                 }
 
                 levelInGrid.transform.FindChild("Play").GetComponent<UIButton>().onClick.Add(new EventDelegate(this, "PlayUserLevelFromUserTable"));
-                levelInGrid.transform.FindChild("Play").name = i.ToString();
+                levelInGrid.transform.FindChild("Play").name = (levels.Count - 1).ToString();
                 levelInGrid.transform.FindChild("Stars").GetComponent<UILabel>().text = stars[i].ToString();
                 levelInGrid.transform.FindChild("Level Name").GetComponent<UILabel>().text = names[i];
             }
@@ -580,7 +586,7 @@ public class MainMenu : MonoBehaviour {
     public void RefreshEditor() {
         List<Transform> list = gui.gridForLevelsInEditor.GetChildList();
         foreach (Transform child in list) {
-            Destroy(child.gameObject);
+            NGUITools.Destroy(child.gameObject);
         }
         gui.levelsInGrid.Clear();
         gui.gridForLevelsInEditor.Reposition();

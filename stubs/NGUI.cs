@@ -123,7 +123,18 @@ public static class NGUITools
 		go.transform.parent = parent.transform;
 		return go;
 	}
-	public static void Destroy(Object obj) => Object.Destroy(obj);
+	public static T AddWidget<T>(GameObject go) where T : UIWidget
+	{
+		GameObject child = new GameObject(typeof(T).Name);
+		child.transform.parent = go.transform;
+		return child.AddComponent<T>();
+	}
+	public static void Destroy(Object obj)
+	{
+		if (obj is GameObject go)
+			go.transform.parent = null;
+		Object.Destroy(obj);
+	}
 }
 
 public class EventDelegate

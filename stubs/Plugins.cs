@@ -33,13 +33,21 @@ namespace GoogleMobileAds.Api
 			if (shown == this)
 				shown = null;
 		}
+		public void Destroy() => Hide();
 	}
 
 	public class InterstitialAd
 	{
-		public bool loaded;
+		public static InterstitialAd shown;
+		public event EventHandler<EventArgs> AdLoaded;
 		public InterstitialAd(string adUnitId) { }
-		public void LoadAd(AdRequest request) => loaded = true;
+		public void LoadAd(AdRequest request) => AdLoaded?.Invoke(this, EventArgs.Empty);
+		public void Show() => shown = this;
+		public void Destroy()
+		{
+			if (shown == this)
+				shown = null;
+		}
 	}
 }
 
@@ -71,6 +79,7 @@ public class SA_Singleton<T> where T : SA_Singleton<T>, new()
 	Dictionary<string, Action> listeners = new Dictionary<string, Action>();
 	internal static void Forget() => single = null;
 	public void addEventListener(string eventName, Action handler) => listeners[eventName] = listeners.GetValueOrDefault(eventName) + handler;
+	public void removeEventListener(string eventName, Action handler) => listeners[eventName] = listeners.GetValueOrDefault(eventName) - handler;
 	protected void dispatch(string eventName) => listeners.GetValueOrDefault(eventName)?.Invoke();
 }
 

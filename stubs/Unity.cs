@@ -98,7 +98,7 @@ namespace UnityEngine
 		public Renderer renderer => GetComponent<Renderer>();
 		public AudioSource audio => GetComponent<AudioSource>();
 		public bool activeInHierarchy => activeSelf && (transform.parent ? transform.parent.gameObject.activeInHierarchy : !prefab);
-		public void SetActive(bool value) => activeSelf = value;
+		public void SetActive(bool value) => activeSelf = destroyed ? throw new InvalidOperationException("The GameObject " + name + " has been destroyed but you are still trying to access it.") : value;
 		public bool CompareTag(string tag) => this.tag == tag;
 		public static GameObject Find(string name) => Engine.Live(false).Select(c => c.gameObject).FirstOrDefault(g => g.name == name);
 

@@ -46,6 +46,7 @@ namespace UnityEngine
 			Everyplay.recording = Everyplay.sharing = false;
 			Everyplay.metadata.Clear();
 			GoogleMobileAds.Api.BannerView.shown = null;
+			GoogleMobileAds.Api.InterstitialAd.shown = null;
 			GooglePlayConnection.Disconnect();
 		}
 

@@ -184,6 +184,7 @@ public class GameTests : Driving
 		Assert.True(Gui.haveRecord[1].activeSelf && Gui.vote[0].activeSelf && Gui.oneCube[0].activeSelf && !Gui.threeCube[0].activeSelf);
 		Assert.True(Everyplay.sharing && !Everyplay.IsRecording());
 		Assert.Null(BannerView.shown);
+		Assert.NotNull(InterstitialAd.shown);
 		Assert.Equal(Gui.scorelabel.text, Post("LoadLevel.php", "level", "1").Split('#')[2]);
 		Do("wait 3");
 		Assert.True(Vector3.Distance(Camera.main.transform.position, new Vector3(3.08f, 4, 8)) < 0.5f);
@@ -226,6 +227,7 @@ public class GameTests : Driving
 		Do("click ReallyRelease", "wait 0.1");
 		Assert.Equal("T#0#" + Straight + "#" + score, PlayerPrefs.GetString("ownLevel0"));
 		Assert.Equal(1, Application.loadedLevel);
+		Assert.Null(InterstitialAd.shown);
 	}
 
 	[Fact]
@@ -285,6 +287,11 @@ public class GameTests : Driving
 		Assert.Equal(Color.yellow, admin.myBallName.color);
 		Assert.Equal("Bob", player.myBallName.text);
 		Assert.Equal(Color.white, player.myBallName.color);
+		Object.Destroy(player.myBallName.gameObject);
+		player.myBallName = null;
+		Do("wait 0.05");
+		Assert.Equal("Bob", player.myBallName.text);
+		Assert.Equal("!UI Root", player.myBallName.transform.parent.name);
 	}
 
 	static BallPhotonView Remote(string name)
