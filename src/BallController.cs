@@ -385,16 +385,16 @@ public class BallController : MonoBehaviour
 		// closer, capped once the ball is within 3 units (1 - 3/4 = 0.25), so at most 0.75 force.
 		if(currentType == 0)
 		{
-			RaycastHit[] hit = Physics.RaycastAll(new Ray(myBall.transform.position, - Vector3.up));
-			foreach(RaycastHit hit2 in hit)
+			RaycastHit[] hits = Physics.RaycastAll(new Ray(myBall.transform.position, - Vector3.up));
+			foreach(RaycastHit hit in hits)
 			{
-				if(hit2.collider.CompareTag("Vint"))
+				if(hit.collider.CompareTag("Vint"))
 				{
-					float dist = Vector3.Distance(myBall.transform.position, hit2.point);
+					float dist = Vector3.Distance(myBall.transform.position, hit.point);
 					dist = Mathf.Clamp(dist, 0, 4f);
-					float yuu = 1f - dist / 4f;
-					yuu = Mathf.Clamp(yuu, 0, 0.25f);
-					myBall.GetComponent<Rigidbody>().AddForce(Vector3.up * yuu * 3);
+					float lift = 1f - dist / 4f;
+					lift = Mathf.Clamp(lift, 0, 0.25f);
+					myBall.GetComponent<Rigidbody>().AddForce(Vector3.up * lift * 3);
 				}
 			}
 		}
@@ -431,23 +431,23 @@ public class BallController : MonoBehaviour
 		if(finished)
 		{
 			averagePosition = Vector3.Lerp(averagePosition, editor.realAveragePosition, Time.deltaTime * 3);
-			float TAG2 = Vector3.Distance(editor.loadingCorners[0], editor.loadingCorners[1]) / 2;
+			float halfDiagonal = Vector3.Distance(editor.loadingCorners[0], editor.loadingCorners[1]) / 2;
 			if(cameraRotation == 0)
 			{
 				Camera.main.transform.position = Vector3.Lerp(Camera.main.transform.position, 
-				editor.realAveragePosition - Vector3.back * TAG2 - Vector3.left * TAG2 / 1.3f + Vector3.up * TAG2, Time.deltaTime * 2);
+				editor.realAveragePosition - Vector3.back * halfDiagonal - Vector3.left * halfDiagonal / 1.3f + Vector3.up * halfDiagonal, Time.deltaTime * 2);
 			}else if(cameraRotation == 1)
 			{
 				Camera.main.transform.position = Vector3.Lerp(Camera.main.transform.position, 
-				editor.realAveragePosition - Vector3.right * TAG2 - Vector3.back * TAG2 / 1.3f + Vector3.up * TAG2, Time.deltaTime * 2);
+				editor.realAveragePosition - Vector3.right * halfDiagonal - Vector3.back * halfDiagonal / 1.3f + Vector3.up * halfDiagonal, Time.deltaTime * 2);
 			}else if(cameraRotation == 2)
 			{
 				Camera.main.transform.position = Vector3.Lerp(Camera.main.transform.position, 
-				editor.realAveragePosition - Vector3.forward * TAG2 - Vector3.right * TAG2 / 1.3f + Vector3.up * TAG2, Time.deltaTime * 2);
+				editor.realAveragePosition - Vector3.forward * halfDiagonal - Vector3.right * halfDiagonal / 1.3f + Vector3.up * halfDiagonal, Time.deltaTime * 2);
 			}else if(cameraRotation == 3)
 			{
 				Camera.main.transform.position = Vector3.Lerp(Camera.main.transform.position, 
-				editor.realAveragePosition - Vector3.left * TAG2 - Vector3.forward * TAG2 / 1.3f + Vector3.up * TAG2, Time.deltaTime * 2);
+				editor.realAveragePosition - Vector3.left * halfDiagonal - Vector3.forward * halfDiagonal / 1.3f + Vector3.up * halfDiagonal, Time.deltaTime * 2);
 			}
 			Camera.main.transform.LookAt(averagePosition);
 		}
@@ -538,7 +538,7 @@ public class BallController : MonoBehaviour
 				{
 					if(Application.internetReachability != NetworkReachability.NotReachable)
 					{
-						SA_Singleton<GooglePlayManager>.instance.addEventListener("leaderboards_loaded", ((VK)FindObjectOfType(typeof(VK))).OnLeaderBoardsLoaded);
+						SA_Singleton<GooglePlayManager>.instance.addEventListener("leaderboards_loaded", vk.OnLeaderBoardsLoaded);
 						SA_Singleton<GooglePlayManager>.instance.LoadLeaderBoards();
 					}
 				}
