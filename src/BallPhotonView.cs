@@ -58,10 +58,10 @@ public class BallPhotonView : MonoBehaviour
 		{
 			screenPosition = Camera.main.WorldToScreenPoint(transform.position + Vector3.up * 0.5f);
 			// Tag scale shrinks with distance, reaching the 0.1 floor at 18 units from the camera.
-			float dist = 1f - Vector3.Distance(transform.position, Camera.main.transform.position) / 20;
-			dist = Mathf.Clamp(dist, 0.1f, 1f);
+			float scale = 1f - Vector3.Distance(transform.position, Camera.main.transform.position) / 20;
+			scale = Mathf.Clamp(scale, 0.1f, 1f);
 			myBallName.SetRect(screenPosition.x - 100 - Screen.width / 2, screenPosition.y - 20 - Screen.height / 2, 200, 40);
-			myBallName.transform.localScale = new Vector3(dist, dist, dist);
+			myBallName.transform.localScale = new Vector3(scale, scale, scale);
 			if(playerName == "Пётр Иванов" || playerName == "Сергей Смирнов" || playerName == "Олег Кузнецов")
 			{
 				myBallName.color = Color.yellow;

@@ -14,21 +14,21 @@ public class BallSoundController : MonoBehaviour
 	public AudioClip[] extra = new AudioClip[2];
 	public void PlayExtraGet()
 	{
-		GameObject mycube2 = new GameObject("Extra get");
-		mycube2.AddComponent("AudioSource");
-		mycube2.transform.position = transform.position;
-		mycube2.audio.clip = extra[0];
-		mycube2.audio.Play();
-		Destroy(mycube2.gameObject, mycube2.audio.clip.length);
+		GameObject sound = new GameObject("Extra get");
+		sound.AddComponent("AudioSource");
+		sound.transform.position = transform.position;
+		sound.audio.clip = extra[0];
+		sound.audio.Play();
+		Destroy(sound, sound.audio.clip.length);
 	}
 	public void PlayExtraCollect()
 	{
-		GameObject mycube2 = new GameObject("Extra collect");
-		mycube2.AddComponent("AudioSource");
-		mycube2.transform.position = transform.position;
-		mycube2.audio.clip = extra[1];
-		mycube2.audio.Play();
-		Destroy(mycube2.gameObject, mycube2.audio.clip.length);
+		GameObject sound = new GameObject("Extra collect");
+		sound.AddComponent("AudioSource");
+		sound.transform.position = transform.position;
+		sound.audio.clip = extra[1];
+		sound.audio.Play();
+		Destroy(sound, sound.audio.clip.length);
 	}
 	private void Start()
 	{
@@ -92,13 +92,13 @@ public class BallSoundController : MonoBehaviour
 				{
 					hitClips = stoneHits;
 				}
-				GameObject mycube2 = new GameObject("Hit clip");
-				mycube2.AddComponent("AudioSource");
-				mycube2.transform.position = other.contacts[0].point;
-				mycube2.audio.clip = hitClips[clipType];
-				mycube2.audio.volume = other.relativeVelocity.magnitude / 3;
-				mycube2.audio.Play();
-				Destroy(mycube2.gameObject, mycube2.audio.clip.length);
+				GameObject sound = new GameObject("Hit clip");
+				sound.AddComponent("AudioSource");
+				sound.transform.position = other.contacts[0].point;
+				sound.audio.clip = hitClips[clipType];
+				sound.audio.volume = other.relativeVelocity.magnitude / 3;
+				sound.audio.Play();
+				Destroy(sound, sound.audio.clip.length);
 			}
 		}
 	}

@@ -23,10 +23,10 @@ public class BreakObject : MonoBehaviour
 			collider.enabled = false;
 			renderer.enabled = false;
 			editor.destroyedParts.Add(new DestroyedPart(transform.position, transform.rotation, GetComponent<LevelPart>().index));
-			foreach(GameObject minimini in miniObjects)
+			foreach(GameObject piece in miniObjects)
 			{
-				Destroy(minimini.gameObject, Random.Range(1.50f,4f));
-				minimini.SetActive(true);
+				Destroy(piece, Random.Range(1.50f,4f));
+				piece.SetActive(true);
 			}
 			Destroy(gameObject, 4f);
 		}

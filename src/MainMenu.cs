@@ -20,7 +20,7 @@ public class MainMenu : MonoBehaviour {
    int prepareToBuyItem;
 
    private VK vk;
-   private string temp;
+   private string connectionStatus;
    
    public void GooglePlayConnect()
    {
@@ -35,7 +35,7 @@ public class MainMenu : MonoBehaviour {
 	private void OnPlayerConnected() {
 
 
-        temp = "Connected";
+        connectionStatus = "Connected";
         if (Application.internetReachability != NetworkReachability.NotReachable) {
             StartCoroutine(VK.GetData());
         }
@@ -690,10 +690,10 @@ public class MainMenu : MonoBehaviour {
     }
 
     public void PlayLevelFromPlayerPage() {
-        GameObject lol = UIButton.current.transform.parent.gameObject;
+        GameObject clickedEntry = UIButton.current.transform.parent.gameObject;
         
         foreach (PlayerLevelInGrid s in VK.playerPage.levels) {
-            if (s.inGridObject == lol) {
+            if (s.inGridObject == clickedEntry) {
                 PlayUserLevels(s.levelIndex);
             }
         }
@@ -767,10 +767,9 @@ public class MainMenu : MonoBehaviour {
 	public void PlayUserLevels(int index) {
         if (index > 0)
         {
-            int levelInGridIndex = index;
             CLoseLevels();
             gui.mainPanelAlpha.PlayReverse();
-            StartCoroutine(VK.LoadLevel(levelInGridIndex));
+            StartCoroutine(VK.LoadLevel(index));
         }
 	}
 

@@ -39,7 +39,7 @@ public class ObjectByoacity : MonoBehaviour {
     }
 	void OnTriggerEnter(Collider other) {
 		if (other.collider.tag =="Water") {
-			Destroy(((GameObject)Instantiate(splashPrefab,transform.position - Vector3.up * splashOffset, splashPrefab.transform.rotation)),1);
+			Destroy(Instantiate(splashPrefab,transform.position - Vector3.up * splashOffset, splashPrefab.transform.rotation),1);
 		}
 	}
 }
