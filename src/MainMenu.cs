@@ -63,7 +63,7 @@ public class MainMenu : MonoBehaviour {
                     userData.AddField("viewer_id", VK.vk_id);
                     userData.AddField("name", decodedLevel[0]);
                     userData.AddField("data", decodedLevel[2]);
-                    userData.AddField("hashSecret", VK.SHA265(VK.vk_id.ToString() + decodedLevel[3]));
+                    userData.AddField("hashSecret", VK.SHA256(VK.vk_id.ToString() + decodedLevel[3]));
                     userData.AddField("record", decodedLevel[3]);
                     WWW www = new WWW(PHPPage, userData);
                     yield return www;
@@ -77,12 +77,12 @@ public class MainMenu : MonoBehaviour {
                         if (decodedHash.Length == 2)
                         {
 
-                            if (decodedHash[1] == VK.SHA265(decodedHash[0]))
+                            if (decodedHash[1] == VK.SHA256(decodedHash[0]))
                             {
                                 PlayerPrefs.SetString("ownLevel" + lastIndex, decodedLevel[0] + "#" + 1 + "#" + decodedLevel[2] + "#" + decodedLevel[3]);
                             }
                             else {
-                                Debug.Log("Input: " + decodedHash[1] + ", Real: " + VK.SHA265(VK.vk_id + decodedHash[0]));
+                                Debug.Log("Input: " + decodedHash[1] + ", Real: " + VK.SHA256(VK.vk_id + decodedHash[0]));
                             }
                         }
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
 
@@ -48,9 +47,9 @@ public class VK : MonoBehaviour
 			}
 		}
 	}
-	public static string SHA265(string text)
+	public static string SHA256(string text)
 	{
-		return System.Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(text))).ToLowerInvariant();
+		return System.Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes(text))).ToLowerInvariant();
 	}
 	static WWWForm Form(bool withLevel)
 	{
@@ -154,7 +153,7 @@ public class VK : MonoBehaviour
 		}
 		WWWForm form = Form(true);
 		form.AddField("score", score);
-		form.AddField("hashSecret", SHA265(vk_id + "" + score));
+		form.AddField("hashSecret", SHA256(vk_id + "" + score));
 		yield return new WWW(server + "EndLevel.php", form);
 	}
 	public static IEnumerator ReleaseLevel(int record)
